@@ -6,6 +6,8 @@ using Xunit;
 
 public class GridSolverTests
 {
+    static readonly string Folder = Path.Combine(AppContext.BaseDirectory, "SEQUENCE_MODE_CONFIGURATION_120817");
+
     static string Run(params string[] args)
     {
         var start = new ProcessStartInfo(Path.Combine(AppContext.BaseDirectory, "GridSolver")) { RedirectStandardOutput = true };
@@ -51,5 +53,19 @@ public class GridSolverTests
     {
         Assert.Equal(new[] { "10,0", "10,1", "10,2", "10,3", "10,4", "10,5" }, Scores("AI", "AI", "AV", "cutoff"));
         Assert.Equal(new[] { "0,1", "0,3", "0,5", "4,0", "4,2", "4,4" }, Scores("AI", "AI", "AV", "identity"));
+    }
+
+    [Fact]
+    public void EachRunReplacesTheClusterFilesOfTheLast()
+    {
+        Scores("A,C", "AKC", "AKD", "identity");
+        string[] clusters = Directory.GetFiles(Path.Combine(Folder, "Clusters"));
+        Assert.Equal(6, clusters.Length);
+        string first = Assert.Single(clusters, path => Path.GetFileName(path).StartsWith("Cluster[1]3_"));
+        Assert.Equal(new[] { "2", "0.6666666666666666" }, File.ReadAllLines(first));
+        Assert.Contains("Setting Mode = 1", File.ReadAllText(Path.Combine(Folder, "TEMP.seq")));
+
+        Scores("AC", "AC", "AD", "identity");
+        Assert.Equal(3, Directory.GetFiles(Path.Combine(Folder, "Clusters")).Length);
     }
 }

@@ -49,7 +49,7 @@ namespace Grid.Solver
                     hasError = false;
                     LoadSubstitutionMatrix();
 
-                    outputFolder = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName) + @"\SEQUENCE_MODE_CONFIGURATION_120817";
+                    outputFolder = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName) + @"/SEQUENCE_MODE_CONFIGURATION_120817";
 
                     bool exists = Directory.Exists(outputFolder);
                     if (exists == true)
@@ -123,6 +123,7 @@ namespace Grid.Solver
 
                     if (args[14] == "PDB")
                     {
+                        Directory.CreateDirectory(outputFolder + @"/Clusters");
                         ReadInput(args[0]);
                         BuildMatches();
 
@@ -143,8 +144,7 @@ namespace Grid.Solver
 
 
                         Console.WriteLine("" + args[2] + "\r");
-                        Directory.CreateDirectory(outputFolder + @"\Clusters");
-                        File.WriteAllText(outputFolder + @"\TEMP.seq", sse);
+                        File.WriteAllText(outputFolder + @"/TEMP.seq", sse);
 
 
                     }
@@ -419,7 +419,7 @@ namespace Grid.Solver
 
                 }
 
-                File.WriteAllText(outputFolder + @"\Clusters\Cluster[" + (cluster + 1).ToString() + "]" + sizes[cluster].ToString() + "_" + scores[offset].ToString("1") + StringDecoder.Decode("*ŷɺ͵"), Regex.Replace(sx, @"(\r|\t|\n)", ""));
+                File.WriteAllText(outputFolder + @"/Clusters/Cluster[" + (cluster + 1).ToString() + "]" + sizes[cluster].ToString() + "_" + scores[offset].ToString("1") + StringDecoder.Decode("*ŷɺ͵"), Regex.Replace(sx, @"(\r|\t|\n)", "\n"));
                 offset += sizes[cluster];
                 cluster++;
             }
