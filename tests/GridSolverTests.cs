@@ -21,10 +21,10 @@ public class GridSolverTests
         return output;
     }
 
-    static string[] Scores(string first, string second, string third, string measure)
+    static string[] Scores(string first, string second, string third, string measure, string lineEnd = "\n")
     {
         string input = Path.GetTempFileName();
-        File.WriteAllText(input, ";s1\t" + first + "\n;s2\t" + second + "\n;s3\t" + third);
+        File.WriteAllText(input, ";s1\t" + first + lineEnd + ";s2\t" + second + lineEnd + ";s3\t" + third);
         string output = Run(input, "-mode", "1", "-clusters", "10", "-similarity", "0.8", "-scores", "1",
             "-measure", measure, "-tolerance", "0.24", "-source", "PDB", "-mean", "1");
         return output.Split('\r', '\n').Where(line => line.Contains(',')).OrderBy(line => line).ToArray();
@@ -46,6 +46,7 @@ public class GridSolverTests
     public void IdentityScoresEachPointAgainstTheOthers()
     {
         Assert.Equal(new[] { "0,1", "0,3", "0,5", "4,0", "4,2", "4,4" }, Scores("AC", "AC", "AD", "identity"));
+        Assert.Equal(new[] { "0,1", "0,3", "0,5", "4,0", "4,2", "4,4" }, Scores("AC", "AC", "AD\r\n", "identity", "\r\n"));
     }
 
     [Fact]

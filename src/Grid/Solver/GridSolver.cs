@@ -568,7 +568,7 @@ namespace Grid.Solver
             text = Regex.Replace(text, @";([^\t\r]*?)\t", "");
             text = Regex.Replace(text, @" ", "");
 
-            sequences = text.Split('\n');
+            sequences = text.Replace("\r", "").Split('\n', StringSplitOptions.RemoveEmptyEntries);
 
 
             sequenceCount = sequences.Length;
