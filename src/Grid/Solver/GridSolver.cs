@@ -659,7 +659,11 @@ namespace Grid.Solver
                             {
                                 int firstResidue = Array.IndexOf(residues, own);
                                 int secondResidue = Array.IndexOf(residues, theirs);
-                                double d = substitutionMatrix[firstResidue, secondResidue];
+                                double d = double.MinValue;
+                                if (firstResidue >= 0 && firstResidue < 20 && secondResidue >= 0 && secondResidue < 20)
+                                {
+                                    d = substitutionMatrix[firstResidue, secondResidue];
+                                }
                                 if (d > tolerance)
                                 {
                                     result = 1;
