@@ -149,10 +149,12 @@ namespace Grid.Solver
 
                     }
                 }
-                catch
+                catch (Exception exception)
                 {
 
                     Console.Write("ERROR IN MAIN" + "\r");
+                    Console.Error.WriteLine(exception.Message);
+                    Environment.ExitCode = 1;
                 }
             }
             else
