@@ -62,12 +62,12 @@ public class GridSolverTests
     {
         Scores("A,C", "AKC", "AKD", "identity");
         string[] clusters = Directory.GetFiles(Path.Combine(Folder, "Clusters"));
-        Assert.Equal(6, clusters.Length);
+        Assert.Equal(7, clusters.Length);
         string first = Assert.Single(clusters, path => Path.GetFileName(path).StartsWith("Cluster[1]3_"));
         Assert.Equal(new[] { "2", "0.6666666666666666" }, File.ReadAllLines(first));
         Assert.Contains("Setting Mode = 1", File.ReadAllText(Path.Combine(Folder, "TEMP.seq")));
 
         Scores("AC", "AC", "AD", "identity");
-        Assert.Equal(3, Directory.GetFiles(Path.Combine(Folder, "Clusters")).Length);
+        Assert.Equal(4, Directory.GetFiles(Path.Combine(Folder, "Clusters")).Length);
     }
 }

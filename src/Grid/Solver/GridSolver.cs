@@ -398,6 +398,13 @@ namespace Grid.Solver
                 }
             }
 
+            if (clusterCount < modeCount)
+            {
+                firstMembers[clusterCount] = indices[start];
+                sizes[clusterCount] = scores.Length - start;
+                clusterCount++;
+            }
+
             int offset = 0;
             double sum = 0;
             int cluster = 0;
