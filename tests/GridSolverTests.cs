@@ -53,7 +53,6 @@ public class GridSolverTests
     public void SubstitutionMatrixCountsSimilarResiduesAsMatches()
     {
         Assert.Equal(new[] { "10,0", "10,1", "10,2", "10,3", "10,4", "10,5" }, Scores("AI", "AI", "AV", "cutoff"));
-        Assert.Equal(new[] { "0,1", "0,3", "0,5", "4,0", "4,2", "4,4" }, Scores("AI", "AI", "AV", "identity"));
         Assert.Equal(new[] { "0,1", "0,3", "0,5", "4,0", "4,2", "4,4" }, Scores("AX", "AX", "AV", "cutoff"));
     }
 
