@@ -476,52 +476,52 @@ namespace Grid.Solver
 
 
             double sum = 0.0;
-            double sum1 = 0.0;
+            double count = 0.0;
 
 
-            double s1 = 0;
-            double s2 = 0;
+            double firstValue = 0;
+            double secondValue = 0;
 
-            double x = 0;
-            double y = 0;
+            double difference = 0;
+            double smaller = 0;
 
-            double fv = 0;
+            double firstSum = 0;
 
-            for (int l3 = 0; l3 < length; l3++)
+            for (int col = 0; col < length; col++)
             {
-                s1 = values[first, l3];
-                s2 = values[second, l3];
+                firstValue = values[first, col];
+                secondValue = values[second, col];
 
-                fv += s1;
+                firstSum += firstValue;
 
-                if (s1 < s2)
+                if (firstValue < secondValue)
                 {
-                    y = s1;
-                    x = s2 - s1;
+                    smaller = firstValue;
+                    difference = secondValue - firstValue;
                 }
                 else
                 {
-                    y = s2;
-                    x = s1 - s2;
+                    smaller = secondValue;
+                    difference = firstValue - secondValue;
                 }
 
-                if (y > meanThreshold)
+                if (smaller > meanThreshold)
                 {
-                    sum += y;
-                    sum1++;
+                    sum += smaller;
+                    count++;
                 }
-                else if (x > meanThreshold)
+                else if (difference > meanThreshold)
                 {
-                    sum += y;
-                    sum1++;
+                    sum += smaller;
+                    count++;
                 }
 
             }
 
 
-            if (sum1 == 0)
+            if (count == 0)
             {
-                sum1 = 1;
+                count = 1;
             }
 
             if (sum < 1.5)
@@ -529,12 +529,12 @@ namespace Grid.Solver
                 sum = 0;
             }
 
-            if (fv < 1.1)
+            if (firstSum < 1.1)
             {
                 sum = 0;
             }
 
-            return sum / sum1;
+            return sum / count;
         }
 
 
