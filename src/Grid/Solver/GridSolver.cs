@@ -74,22 +74,22 @@ namespace Grid.Solver
                     Console.WriteLine("Opening \r");
                     Console.WriteLine("Opening \r");
 
-                    string sse = "";
+                    string settings = "";
                     Console.WriteLine("Setting Folder Half Window = " + args[0]);
-                    sse += "Setting Folder Half Window = " + args[0] + "\n";
+                    settings += "Setting Folder Half Window = " + args[0] + "\n";
                     mode = Convert.ToInt32(args[2]) - 1;
                     Console.WriteLine("Setting Mode = " + args[2]);
-                    sse += "Setting Mode = " + args[2] + "\n";
+                    settings += "Setting Mode = " + args[2] + "\n";
                     modeCount = Convert.ToInt32(args[4]);
                     Console.WriteLine("Setting Number Modes = " + args[4]);
-                    sse += "Setting Number Modes = " + args[4] + "\n";
+                    settings += "Setting Number Modes = " + args[4] + "\n";
                     similarity = Convert.ToDouble(args[6]);
                     Console.WriteLine("Setting Similarity = " + Convert.ToDouble(args[6]).ToString("0.#####"));
-                    sse += "Setting Similarity = " + Convert.ToDouble(args[6]).ToString("0.#####") + "\n";
+                    settings += "Setting Similarity = " + Convert.ToDouble(args[6]).ToString("0.#####") + "\n";
                     duplicates = Convert.ToInt32(args[8]);
                     duplicates = 1 - duplicates; //flip
                     Console.WriteLine("Duplicates = " + args[8]);
-                    sse += "Setting Similarity Method = " + args[8] + "\n";
+                    settings += "Setting Similarity Method = " + args[8] + "\n";
 
 
 
@@ -97,17 +97,17 @@ namespace Grid.Solver
                     {
                         useCutoff = true;
                         Console.WriteLine("Using selected measurement\r");
-                        sse += "Using selected measurement\r";
+                        settings += "Using selected measurement\r";
 
                         tolerance = Convert.ToDouble(args[12]);
                         Console.WriteLine("Setting Difference Tolerance To Retain Sets = " + args[12]);
-                        sse += "Setting Difference Tolerance To Retain Sets = " + args[12] + "\n";
+                        settings += "Setting Difference Tolerance To Retain Sets = " + args[12] + "\n";
                     }
                     else
                     {
                         useCutoff = false;
                         Console.WriteLine("Using Mean\r");
-                        sse += "Using Mean\r";
+                        settings += "Using Mean\r";
                     }
 
                  
@@ -116,7 +116,7 @@ namespace Grid.Solver
 
                     meanThreshold = Convert.ToDouble(args[16]);
                     Console.WriteLine("Setting Mean = " + args[16] + "\r");
-                    sse += "Setting Mean = " + args[16] + "\tFolder Name =";
+                    settings += "Setting Mean = " + args[16] + "\tFolder Name =";
 
 
 
@@ -134,9 +134,9 @@ namespace Grid.Solver
 
                             if (duplicates == 0)
                             {
-                                for (int ana = 0; ana < scores.Length; ana++)
+                                for (int position = 0; position < scores.Length; position++)
                                 {
-                                    Console.Write(scores[ana].ToString() + "," + indices[ana].ToString() + "\r");
+                                    Console.Write(scores[position] + "," + indices[position] + "\r");
                                 }
                             }
 
@@ -144,7 +144,7 @@ namespace Grid.Solver
 
 
                         Console.WriteLine("" + args[2] + "\r");
-                        File.WriteAllText(outputFolder + @"/TEMP.seq", sse);
+                        File.WriteAllText(outputFolder + @"/TEMP.seq", settings);
 
 
                     }
@@ -379,9 +379,9 @@ namespace Grid.Solver
                     int first = indices[start];
                     int current = indices[position];
 
-                    double rx = Distance(first, current);
+                    double distance = Distance(first, current);
 
-                    if (rx < similarity)
+                    if (distance < similarity)
                     {
                         firstMembers[clusterCount] = first;
 
@@ -410,7 +410,7 @@ namespace Grid.Solver
             int cluster = 0;
             for (int index = 0; index < clusterCount; index++)
             {
-                string sx = "";
+                string averages = "";
                 for (int col = 0; col < length; col++)
                 {
 
@@ -422,13 +422,13 @@ namespace Grid.Solver
                             sum += values[indices[offset + member], col];
                         }
 
-                        sx += Convert.ToString(sum / Convert.ToDouble(sizes[cluster])) + "\r";
+                        averages += Convert.ToString(sum / sizes[cluster]) + "\r";
 
                     }
 
                 }
 
-                File.WriteAllText(outputFolder + @"/Clusters/Cluster[" + (cluster + 1).ToString() + "]" + sizes[cluster].ToString() + "_" + scores[offset].ToString("1") + StringDecoder.Decode("*ŷɺ͵"), Regex.Replace(sx, @"(\r|\t|\n)", "\n"));
+                File.WriteAllText(outputFolder + @"/Clusters/Cluster[" + (cluster + 1) + "]" + sizes[cluster] + "_" + scores[offset].ToString("1") + StringDecoder.Decode("*ŷɺ͵"), Regex.Replace(averages, @"(\r|\t|\n)", "\n"));
                 offset += sizes[cluster];
                 cluster++;
             }
@@ -442,19 +442,19 @@ namespace Grid.Solver
             scores = new double[length * sequenceCount];
             indices = new int[length * sequenceCount];
 
-            double hl = 0;
+            double score = 0;
             for (int first = 0; first < length * sequenceCount; first++)
             {
-                hl = 0;
+                score = 0;
                 for (int second = 0; second < length * sequenceCount; second++)
                 {
                     if (first != second)
                     {
-                        hl += Distance(first, second);
+                        score += Distance(first, second);
                     }
                 }
 
-                scores[first] = hl;
+                scores[first] = score;
                 indices[first] = first;
 
                 counter++;
